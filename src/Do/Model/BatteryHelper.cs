@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Management;
+
+namespace Do.Model
+{
+    public static class BatteryHelper
+    {
+        /// <summary>
+        /// Discharging wins over all other states, so one discharging battery reports the machine
+        /// as on battery.
+        /// </summary>
+        public static BatteryStatus GetBatteryStatus()
+        {
+            ManagementObjectSearcher path = new ManagementObjectSearcher("select * from Win32_Battery");
+            ManagementObjectCollection mgo = path.Get();
+            // Each battery's raw value is unboxed as ushort before the enum cast, and duplicates
+            // are dropped.
+            List<BatteryStatus> statuses = mgo.Cast<ManagementObject>().Select(mo => (BatteryStatus)(ushort)mo["BatteryStatus"]).Distinct().ToList();
+            if (statuses.Any(x => x == BatteryStatus.Discharging)) return BatteryStatus.Discharging;
+            // A machine without batteries reports Undefined.
+            if (statuses.Count == 0) return BatteryStatus.Undefined;
+            return statuses[0];
+        }
+    }
+}
