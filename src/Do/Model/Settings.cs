@@ -114,6 +114,8 @@ namespace Do.Model
 		/// </summary>
 		public void EndEdit(bool revertChanges) {
 			if (revertChanges) {
+				// The clone keeps the handlers, so Controller still rebinds after a Cancel.
+				editingclone.SettingsChanged = SettingsChanged;
 				instance = editingclone;
 			} else InvokeSettingsChanged();
 		}

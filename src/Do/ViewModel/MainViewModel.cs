@@ -1,4 +1,4 @@
-using FenraNix.Mvvm;
+using BluDev.Mvvm;
 using Do.Model;
 
 using System;
