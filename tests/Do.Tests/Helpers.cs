@@ -26,11 +26,10 @@ namespace Do.Tests
 		/// </summary>
 		public static void RunIndexer() {
 			var before = Index.Current.IndexedValues;
-			DateTime started = DateTime.UtcNow;
+			File.Delete(IndexFile);
 			Indexer.Current.BeginIndexing();
-			DateTime deadline = started.AddSeconds(20);
-			while ((Indexer.Current.Running || Index.Current.IndexedValues == before
-			        || !File.Exists(IndexFile) || File.GetLastWriteTimeUtc(IndexFile) < started)
+			DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+			while ((Indexer.Current.Running || Index.Current.IndexedValues == before || !File.Exists(IndexFile))
 			       && DateTime.UtcNow < deadline)
 				Thread.Sleep(20);
 			Assert.NotSame(before, Index.Current.IndexedValues);
