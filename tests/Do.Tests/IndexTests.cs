@@ -55,6 +55,11 @@ namespace Do.Tests
 			File.Delete(Helpers.IndexFile);
 			Index.Load();
 			Assert.Empty(Index.Current.IndexedValues);
+
+			// A folder in the file's place cannot be written, as in a folder the user may not write to.
+			Directory.CreateDirectory(Helpers.IndexFile);
+			Index.Current.Save();
+			Directory.Delete(Helpers.IndexFile);
 		}
 
 		[Fact]

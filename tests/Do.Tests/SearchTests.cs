@@ -28,5 +28,22 @@ namespace Do.Tests
 			Helpers.Search("");
 			Assert.Empty(Searcher.Current.Results);
 		}
+
+		[Fact]
+		public void TypingOnWhileASearchRunsShowsOnlyTheNewPatternsResults() {
+			// The "a" items match only the first pattern. Of the others, "b" puts the "ba" items first
+			// (0.9 against 0.8), "a" the "a b" items (0.9 against 0.7).
+			Index.Current.IndexedValues = Enumerable.Range(0, 1000).Select(i => new IndexItem { Name = "a" + i, Path = @"C:\x" })
+				.Concat(Enumerable.Range(0, 100000).SelectMany(i => new[] {
+					new IndexItem { Name = "a b" + i, Path = @"C:\x" }, new IndexItem { Name = "ba" + i, Path = @"C:\y" } }))
+				.ToList();
+
+			// The search for "a" is still running when "b" is typed.
+			Searcher.Current.Pattern = "a";
+			System.Threading.Thread.Sleep(50);
+			Helpers.Search("b");
+			Assert.Equal(200000, Searcher.Current.Results.Count);
+			Assert.All(Searcher.Current.Results.Take(100000), x => Assert.StartsWith("ba", x.Name));
+		}
 	}
 }

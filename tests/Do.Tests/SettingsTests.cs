@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -45,7 +46,9 @@ namespace Do.Tests
 
 		[Fact]
 		public void MissingOrUnreadableSettingsGiveTheDefaults() {
-			foreach (Action spoil in new Action[] { () => File.Delete(SettingsFile), () => File.WriteAllText(SettingsFile, "<broken") }) {
+			// A folder in the file's place can be neither read nor written, as in a folder the user may not write to.
+			Action unwritable = () => { File.Delete(SettingsFile); Directory.CreateDirectory(SettingsFile); };
+			foreach (Action spoil in new Action[] { () => File.Delete(SettingsFile), () => File.WriteAllText(SettingsFile, "<broken"), unwritable }) {
 				Settings.ResetSettings();
 				Settings.Current.LaunchKeyKey = Key.F9;
 				Settings.SaveCurrent();
@@ -56,7 +59,9 @@ namespace Do.Tests
 				Assert.Equal(ModifierKeys.Control, Settings.Current.LaunchKeyModifiers);
 				Assert.True(Settings.Current.RunAtStartup);
 				Assert.Equal(2, Settings.Current.Sources.OfType<FolderSource>().Count());
+				Settings.SaveCurrent(); // as on exit
 			}
+			Directory.Delete(SettingsFile);
 		}
 
 		[Fact]
@@ -90,8 +95,11 @@ namespace Do.Tests
 			vm.Name = "B";
 			vm.Argument = "-b";
 			vm.Icon = "b.ico";
+			var notified = new List<string>();
+			vm.PropertyChanged += (s, a) => notified.Add(a.PropertyName);
 			vm.EndEdit(true);
 			Assert.Equal(new[] { "a.exe", "A", "-a", "a.ico" }, new[] { source.File, source.Name, source.Argument, source.Icon });
+			Assert.Superset(new HashSet<string> { "File", "Name", "Argument", "Icon", "IconSource" }, new HashSet<string>(notified));
 
 			bool invalidated = false;
 			source.PropertyChanged += delegate { invalidated = true; };

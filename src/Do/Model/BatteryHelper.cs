@@ -12,15 +12,18 @@ namespace Do.Model
         /// </summary>
         public static BatteryStatus GetBatteryStatus()
         {
-            ManagementObjectSearcher path = new ManagementObjectSearcher("select * from Win32_Battery");
-            ManagementObjectCollection mgo = path.Get();
-            // Each battery's raw value is unboxed as ushort before the enum cast, and duplicates
-            // are dropped.
-            List<BatteryStatus> statuses = mgo.Cast<ManagementObject>().Select(mo => (BatteryStatus)(ushort)mo["BatteryStatus"]).Distinct().ToList();
-            if (statuses.Any(x => x == BatteryStatus.Discharging)) return BatteryStatus.Discharging;
-            // A machine without batteries reports Undefined.
-            if (statuses.Count == 0) return BatteryStatus.Undefined;
-            return statuses[0];
+            // The searcher, the collection and each object hold WMI resources, so all are disposed.
+            using (ManagementObjectSearcher path = new ManagementObjectSearcher("select * from Win32_Battery"))
+            using (ManagementObjectCollection mgo = path.Get())
+            {
+                // Each battery's raw value is unboxed as ushort before the enum cast, and duplicates
+                // are dropped.
+                List<BatteryStatus> statuses = mgo.Cast<ManagementObject>().Select(mo => { using (mo) return (BatteryStatus)(ushort)mo["BatteryStatus"]; }).Distinct().ToList();
+                if (statuses.Any(x => x == BatteryStatus.Discharging)) return BatteryStatus.Discharging;
+                // A machine without batteries reports Undefined.
+                if (statuses.Count == 0) return BatteryStatus.Undefined;
+                return statuses[0];
+            }
         }
     }
 }

@@ -41,10 +41,16 @@ namespace Do.Model
 			}
 		}
 
+		/// <summary>
+		/// In a folder the user may not write to, nothing is saved and the next start indexes anew.
+		/// </summary>
 		public void Save() {
 			lock (FileLock) {
-				using (Stream stream = File.Create(GetFullFileName()))
-					Serializer.Serialize(stream, IndexedValues);
+				try {
+					using (Stream stream = File.Create(GetFullFileName()))
+						Serializer.Serialize(stream, IndexedValues);
+				} catch (UnauthorizedAccessException) {
+				}
 			}
 		}
 

@@ -64,6 +64,9 @@ namespace Do.Model
 
 		public void RecreateIndex ()
 		{
+			// Cleared before a run starts, so that the run does not keep the old items. Searches see
+			// an empty index until IndexingFinished installs the rebuilt list.
+			Do.Model.Index.Current.IndexedValues = new List<IndexItem>();
 			if (worker.IsBusy) {
 				worker.CancelAsync();
 				// The retry runs after five seconds. If the worker is still busy then,
@@ -75,8 +78,6 @@ namespace Do.Model
 			} else {
 				BeginIndexing();
 			}
-			// Searches see an empty index until IndexingFinished installs the rebuilt list.
-			Do.Model.Index.Current.IndexedValues = new List<IndexItem>();
 		}
 
 		#region INotifyPropertyChanged Implementation

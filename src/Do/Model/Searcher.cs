@@ -11,6 +11,9 @@ namespace Do.Model
 		
 		BackgroundWorker searcher;
 		
+		// Scores are kept on the shared index items, so only one search scores and sorts at a time.
+		static readonly object scoring = new object();
+		
 		bool hasPattern;
 		
 		string pattern;
@@ -113,10 +116,12 @@ namespace Do.Model
 			List<IndexItem> items = Index.Current.IndexedValues;
 			
 			// Highest score first. OrderByDescending is stable, so equal scores keep index order.
-			args.Result = items
-				.Where(MatchItem)
-				.OrderByDescending(x => x.Score)
-				.ToList();
+			lock (scoring) {
+				args.Result = items
+					.Where(MatchItem)
+					.OrderByDescending(x => x.Score)
+					.ToList();
+			}
 		}
 		
 		void BeginSearch ()
@@ -141,7 +146,11 @@ namespace Do.Model
 						WorkerSupportsCancellation = true,
 					};
 			
-			result.DoWork += (s, a) => Search(a);
+			// A run that was asked to cancel while it searched ends as cancelled, so its results are dropped.
+			result.DoWork += (s, a) => {
+				Search(a);
+				a.Cancel = result.CancellationPending;
+			};
 			// RunWorkerCompleted is raised on the synchronization context that started the worker,
 			// so Results changes reach the UI thread when Pattern is set from the UI.
 			result.RunWorkerCompleted += (s, a) => SearchCompleted(a);

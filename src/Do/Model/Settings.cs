@@ -56,21 +56,27 @@ namespace Do.Model
 		public static void ReloadSettings() {
 			string path = GetFullFileName();
 
-			// An empty file is created so that OpenRead succeeds. Deserializing it then fails,
-			// which goes down the defaults path.
-			if (!File.Exists(path)) File.Create(path).Close();
+			try {
+				// An empty file is created so that OpenRead succeeds. Deserializing it then fails,
+				// which goes down the defaults path.
+				if (!File.Exists(path)) File.Create(path).Close();
 
-			using (FileStream stream = File.OpenRead(path)) {
-				try {
-					instance = (Settings) Serializer.Deserialize(stream);
-				} catch (Exception e) {
-					Logger.Error("Deserialization failed: {0}", e);
-					Logger.Info("Creating new settings file.");
-					// The read handle is closed before RecreateSettings truncates and rewrites the
-					// same file.
-					stream.Close();
-					RecreateSettings();
+				using (FileStream stream = File.OpenRead(path)) {
+					try {
+						instance = (Settings) Serializer.Deserialize(stream);
+					} catch (Exception e) {
+						Logger.Error("Deserialization failed: {0}", e);
+						Logger.Info("Creating new settings file.");
+						// The read handle is closed before RecreateSettings truncates and rewrites the
+						// same file.
+						stream.Close();
+						RecreateSettings();
+					}
 				}
+			} catch (UnauthorizedAccessException e) {
+				// A folder the user may not write to, or a file that may not be read, gives the defaults.
+				Logger.Error("Settings file not accessible: {0}", e);
+				ResetSettings();
 			}
 		}
 
@@ -129,10 +135,15 @@ namespace Do.Model
 		#endregion
 
 		public void Save() {
-			using (Stream stream = File.Create(GetFullFileName())) {
-				// Writes Current, not this, so saving an instance that is not Current still saves
-				// the live settings.
-				Serializer.Serialize(stream, Current);
+			try {
+				using (Stream stream = File.Create(GetFullFileName())) {
+					// Writes Current, not this, so saving an instance that is not Current still saves
+					// the live settings.
+					Serializer.Serialize(stream, Current);
+				}
+			} catch (UnauthorizedAccessException e) {
+				// In a folder the user may not write to, the settings are kept for this run only.
+				Logger.Error("Settings could not be saved: {0}", e);
 			}
 		}
 

@@ -23,6 +23,10 @@ namespace Do.View {
 		private readonly Popup suggestions;
 		private readonly Popup popup;
 		/// <summary>
+		/// Counts the times the suggestions were shown, so that only the latest delay closes them.
+		/// </summary>
+		private int suggestionsshown;
+		/// <summary>
 		/// Keys the result list handles itself; any other key goes back to the text box and is
 		/// replayed there.
 		/// </summary>
@@ -135,7 +139,8 @@ namespace Do.View {
 		}
 
 		void ItemKeyPress(object sender, KeyEventArgs e) {
-			if (e.Key == Key.Return || e.Key == Key.Return) {
+			// With nothing selected, Enter launches nothing and goes back to the text box like other keys.
+			if ((e.Key == Key.Return || e.Key == Key.Return) && ((ListBox) sender).SelectedItem != null) {
 				((IndexItem) ((ListBox) sender).SelectedItem).Launch();
 				HideWindow(null, null);
 			} else if (e.Key == Key.Escape || (e.Key == Key.Up && ((ListBox) popup.Child).SelectedIndex == 0)) {
@@ -189,9 +194,16 @@ namespace Do.View {
 					// names.
 					if (!dir.EndsWith(@"\")) dir += @"\";
 
-					string[] dircontents = Directory.GetDirectories(dir)
-					                       .Concat(Directory.GetFiles(dir))
-					                       .Where(x => x.StartsWith(pattern)).ToArray();
+					string[] dircontents;
+					try {
+						dircontents = Directory.GetDirectories(dir)
+						              .Concat(Directory.GetFiles(dir))
+						              .Where(x => x.StartsWith(pattern)).ToArray();
+					} catch (UnauthorizedAccessException) {
+						// A folder the user may not list, such as "C:\Documents and Settings", offers
+						// nothing to complete.
+						return;
+					}
 
 					if (dircontents.Length == 1) {
 						text.Text = File.Exists(dircontents[0])
@@ -222,12 +234,13 @@ namespace Do.View {
 						= string.Join("\n", dircontents);
 						suggestions.IsOpen = true;
 						// The list is hidden after 6 s on a pool thread, so the UI is not blocked.
-						// Invoke puts the close back on the UI thread.
+						// Invoke puts the close back on the UI thread. A later Tab starts its own 6 s.
+						int shown = ++suggestionsshown;
 						ThreadPool.QueueUserWorkItem(x => {
 							Thread.Sleep(6000);
 							Dispatcher.Invoke(
 								(Action) delegate {
-									suggestions.IsOpen = false;
+									if (shown == suggestionsshown) suggestions.IsOpen = false;
 								}
 							);
 						});

@@ -77,10 +77,11 @@ namespace Do.ViewModel
 
 		public void EndEdit(bool revertChanges) {
 			if (revertChanges) {
-				Inner.Argument = clone.Argument;
-				Inner.File = clone.File;
-				Inner.Icon = clone.Icon;
-				Inner.Name = clone.Name;
+				// Through the properties, so that bound controls show the restored values and icon.
+				Argument = clone.Argument;
+				File = clone.File;
+				Icon = clone.Icon;
+				Name = clone.Name;
 			} else {
 				// On commit the source is invalidated so that it is rebuilt with the edited
 				// values.

@@ -143,13 +143,14 @@ namespace Do.ViewModel
                 // An existing entry lists its own contents; otherwise its parent is listed, so
                 // "C:\Pro" lists "C:\".
                 string pattern = Searcher.Current.Pattern,
-                       directoryPath = (File.Exists(pattern) || Directory.Exists(pattern)) ?
-                                        pattern : Path.GetDirectoryName(pattern);
+                       directoryPath = (File.Exists(pattern) || Directory.Exists(pattern)) ? pattern
+                                       : string.IsNullOrWhiteSpace(pattern) || pattern.IndexOfAny(Path.GetInvalidPathChars()) >= 0 ? null
+                                       : Path.GetDirectoryName(pattern);
 
                 if (directoryPath != null && Directory.Exists(directoryPath))
                 {
-                    // The prefix match is case-sensitive, and a null directory (a root or empty
-                    // pattern) skips listing.
+                    // The prefix match is case-sensitive, and a null directory (a root, an empty
+                    // pattern or illegal characters) skips listing.
                     string[] files = Directory.GetFileSystemEntries(directoryPath),
                              suggestions = files.Where(x => x.StartsWith(pattern))
                                                 .ToArray();
