@@ -13,12 +13,12 @@ namespace Do.Model
         public static BatteryStatus GetBatteryStatus()
         {
             // The searcher, the collection and each object hold WMI resources, so all are disposed.
-            using (ManagementObjectSearcher path = new ManagementObjectSearcher("select * from Win32_Battery"))
-            using (ManagementObjectCollection mgo = path.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from Win32_Battery"))
+            using (ManagementObjectCollection batteries = searcher.Get())
             {
                 // Each battery's raw value is unboxed as ushort before the enum cast, and duplicates
                 // are dropped.
-                List<BatteryStatus> statuses = mgo.Cast<ManagementObject>().Select(mo => { using (mo) return (BatteryStatus)(ushort)mo["BatteryStatus"]; }).Distinct().ToList();
+                List<BatteryStatus> statuses = batteries.Cast<ManagementObject>().Select(battery => { using (battery) return (BatteryStatus)(ushort)battery["BatteryStatus"]; }).Distinct().ToList();
                 if (statuses.Any(x => x == BatteryStatus.Discharging)) return BatteryStatus.Discharging;
                 // A machine without batteries reports Undefined.
                 if (statuses.Count == 0) return BatteryStatus.Undefined;
