@@ -101,11 +101,11 @@ namespace Do.ViewModel
                                           Searcher.Current.Pattern : Searcher.Current.Pattern + '\\';
                         // The trailing backslash makes Name return the last folder, e.g.
                         // "C:\Tools\" gives "Tools".
-                        DirectoryInfo drctr = new DirectoryInfo(pattern);
+                        DirectoryInfo directory = new DirectoryInfo(pattern);
 
-                        if (drctr.Exists)
+                        if (directory.Exists)
                         {
-                            return drctr.Name;
+                            return directory.Name;
                         }
                     }
                 }
@@ -137,7 +137,7 @@ namespace Do.ViewModel
         /// </summary>
         private void TryAutoComplete()
         {
-            // Prevents unnesscary file system access.
+            // Prevents unnecessary file system access.
             if (Searcher.Current.Results != null && Searcher.Current.Results.Count == 0)
             {
                 // An existing entry lists its own contents; otherwise its parent is listed, so
