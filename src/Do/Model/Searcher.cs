@@ -104,7 +104,6 @@ namespace Do.Model
 		/// </param>
 		public void Search (DoWorkEventArgs args)
 		{
-			var lastp = LastPattern;
 			var p = Pattern;
 			
 			// An empty pattern yields an empty list, not every indexed item.
