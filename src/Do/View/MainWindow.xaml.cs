@@ -91,7 +91,7 @@ namespace Do.View {
 
 			// Handled is set first so that the text box does not also act on Enter. Any failure to
 			// launch leaves the window open and shows the error text.
-			if (e.Key == Key.Return || e.Key == Key.Return) {
+			if (e.Key == Key.Return) {
 				try {
 					e.Handled = true;
 
@@ -140,7 +140,7 @@ namespace Do.View {
 
 		void ItemKeyPress(object sender, KeyEventArgs e) {
 			// With nothing selected, Enter launches nothing and goes back to the text box like other keys.
-			if ((e.Key == Key.Return || e.Key == Key.Return) && ((ListBox) sender).SelectedItem != null) {
+			if (e.Key == Key.Return && ((ListBox) sender).SelectedItem != null) {
 				((IndexItem) ((ListBox) sender).SelectedItem).Launch();
 				HideWindow(null, null);
 			} else if (e.Key == Key.Escape || (e.Key == Key.Up && ((ListBox) popup.Child).SelectedIndex == 0)) {
